@@ -1,0 +1,9 @@
+namespace bakumatsu.api
+{
+	public class UserData
+	{
+		public string nowScenarioSheet;
+		public string nextScenarioLabel;
+		public string primaryDeckId;
+	}
+}
