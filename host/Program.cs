@@ -122,7 +122,6 @@ public static class Program
 
 	static void Run (string command, string arg, string[] words)
 	{
-		AdvEngine engine = (AdvEngine)UnityEngine.Object.FindObjectOfType (typeof (AdvEngine));
 		switch (command) {
 		case "tap":
 			GameObject target = GameObject.Find (arg);
@@ -135,10 +134,10 @@ public static class Program
 			Application.LoadLevel (arg);
 			break;
 		case "adv":
-			engine.PlayRow (new StringGridRow (words.Skip (1).ToArray ()));
+			StoryEngine ().PlayRow (new StringGridRow (words.Skip (1).ToArray ()));
 			break;
 		case "graphic":
-			Console.WriteLine (engine.CreateGraphicObject (arg).GetType ().Name);
+			Console.WriteLine (StoryEngine ().CreateGraphicObject (arg).GetType ().Name);
 			break;
 		case "tree":
 			Engine.roots.ForEach (root => Tree (root.transform, ""));
@@ -147,6 +146,11 @@ public static class Program
 			Console.WriteLine ("commands: tap PATH, load SCENE, adv CELLS, graphic TYPE, tree");
 			break;
 		}
+	}
+
+	static AdvEngine StoryEngine ()
+	{
+		return (AdvEngine)UnityEngine.Object.FindObjectOfType (typeof (AdvEngine));
 	}
 
 	static void Tree (Transform t, string indent)
