@@ -6,6 +6,7 @@ public class TicketCheck : MonoBehaviour
 	public bool playScenarioFlg = false;
 	public bool buyFinishFlg = false;
 	public bool useItemFlg = false;
+	public bool useTicketCheckFlg = false;
 	public bool readCheckFlg = false;
 	public string nowScenarioSeet = "";
 
@@ -172,6 +173,10 @@ public class TicketCheck : MonoBehaviour
 	}
 	public void OnClickTicketDialogYes ()
 	{
+		if (useTicketCheckFlg) {
+			return;
+		}
+		useTicketCheckFlg = true;
 		SingletonMonoBehaviour<BakumatsuManager>.Instance.Tap_effect ();
 		StartCoroutine (UseTicketCheck ());
 	}
@@ -184,9 +189,10 @@ public class TicketCheck : MonoBehaviour
 		}
 		WebAPI.itemlist_bool = false;
 
+		BakumatsuManager.ticket_count = 0;
 		for (int i = 0; i < WebAPI.item_list.Count; i++) {
 			if (WebAPI.item_list [i] [0] == "1000" || WebAPI.item_list [i] [0] == "1001") {
-				BakumatsuManager.ticket_count = int.Parse (WebAPI.item_list [i] [1]);
+				BakumatsuManager.ticket_count += int.Parse (WebAPI.item_list [i] [1]);
 			}
 		}
 		
@@ -216,6 +222,10 @@ public class TicketCheck : MonoBehaviour
 					break;
 				}
 			}
+		}
+		if (!useItemFlg) {
+			useTicketCheckFlg = false;
+			yield break;
 		}
 
 		while (!WebAPI.itemUse_bool) {

@@ -70,8 +70,10 @@ public class WebAPI : SingletonMonoBehaviour<WebAPI>
 		form.AddField ("itemID", itemId);
 		WWW www = Post ("itemUse", form);
 		yield return www;
-		BakumatsuManager.ticket_count = int.Parse (Answer (www) ["cnt"].str);
-		itemUse_bool = true;
+		if (Answer (www) ["cnt"] != null) {
+			BakumatsuManager.ticket_count--;
+			itemUse_bool = true;
+		}
 	}
 
 	public IEnumerator Player_Data ()

@@ -33,9 +33,10 @@ public class TicketTests : GameTest
 	}
 
 	[Fact]
-	public void TicketUseTakesTheItemThatIsLeft ()
+	public void TicketUseTakesOneItemThatIsLeftOnADoubleTap ()
 	{
 		User ("tsv_3", "303_01", 2);
+		GameObject.Find (Canvas + "TicketDialog/YES").GetComponent<Button> ().onClick.Invoke ();
 		Tap (Canvas + "TicketDialog/YES");
 		Assert.Equal ("ScenarioPart", Application.loadedLevelName);
 		Assert.Equal ("[[\"1001\",0],[\"1000\",1]]", server.state ["items"].ToJsonString ());
