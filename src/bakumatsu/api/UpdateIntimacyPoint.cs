@@ -136,9 +136,9 @@ namespace bakumatsu.api
 		/// <param name="selectCharacterNo">Select character no.</param>
 		public void UpdatePoint (Utage.AdvParamManager advParamManager, string selectCharacterNo)
 		{
-			for (int charaCnt = 1; charaCnt <= AdvMaxChoiseCnt; charaCnt++) {
-				Debug.Log ("Get:c" + selectCharacterNo + "s" + charaCnt);
-				string key = "c" + selectCharacterNo + "s" + charaCnt;
+			for (int choisCnt = 1; choisCnt <= AdvMaxChoiseCnt; choisCnt++) {
+				Debug.Log ("Get:c" + selectCharacterNo + "s" + choisCnt);
+				string key = "c" + selectCharacterNo + "s" + choisCnt;
 				if (advParamManager.GetParameter (key) != null) {
 					string val = advParamManager.GetParameter (key).ToString ();
 					PlayerPrefs.SetString (key, val);
@@ -169,19 +169,18 @@ namespace bakumatsu.api
 		public void UpdateUtagePoint (Utage.AdvParamManager advParam)
 		{
 			Debug.Log ("UpdateUtagePoint");
-			for (int chatNum = 1; chatNum <= AdvMaxCharacterCnt; chatNum++) {
-				for (int chouseCount = 1; chouseCount <= AdvMaxChoiseCnt; chouseCount++) {
+			for (int characterCnt = 1; characterCnt <= AdvMaxCharacterCnt; characterCnt++) {
+				for (int choisCnt = 1; choisCnt <= AdvMaxChoiseCnt; choisCnt++) {
 					
-					string setkey = "c" + chatNum + "s" + chouseCount;
+					string setkey = "c" + characterCnt + "s" + choisCnt;
 
 					if (PlayerPrefs.HasKey (setkey)) {
 						int result;
 						if (int.TryParse (PlayerPrefs.GetString (setkey,"0"), out result)) {
 							Debug.Log ("[result : " + result + "]");
-							object val = result;
 							Debug.Log ("Before UtageParam key:" + setkey + " / Value:" + advParam.GetParameter (setkey));
 
-							advParam.TrySetParameter (setkey, val);
+							advParam.TrySetParameter (setkey, result);
 
 							Debug.Log ("After UtageParam key:" + setkey + " / Value:" + advParam.GetParameter (setkey));
 
@@ -214,13 +213,13 @@ namespace bakumatsu.api
 			}
 		}
 
-		public string AllPoint (string chuser)
+		public string AllPoint (string characterId)
 		{
 			Debug.Log ("AllPoint");
 			int val = 0;
 	
 			for (int b = 1; b <= AdvMaxChoiseCnt; b++) {
-				string chaStr = "c" + chuser;
+				string chaStr = "c" + characterId;
 				string charaSelectCount = "s" + b;
 				string key = chaStr + charaSelectCount;
 				Debug.Log ("key:" + key + " value:" + PlayerPrefs.GetString (key));
